@@ -361,7 +361,7 @@ namespace word_protect
 				{
 					_Document.Protect(Word.WdProtectionType.wdAllowOnlyFormFields, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
 					_Document.Save();
-					MessageBox.Show("Word document Protected successfully (for Read only)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+					MessageBox.Show("Word document Protected successfully (for Filling in forms)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 				else
 				{
