@@ -243,6 +243,11 @@ namespace word_protect
 			}
 		}
 
+		private void txtFilePath_TextChanged(object sender, EventArgs e)
+		{
+			this._szFilePath = this.txtFilePath.Text;
+		}
+
 		private void cmdPassToOpen_Click(object sender, EventArgs e)
 		{
 			Word._Application wordApplication = null;
@@ -456,6 +461,7 @@ namespace word_protect
 			this.txtFilePath.Name = "txtFilePath";
 			this.txtFilePath.Size = new System.Drawing.Size(506, 20);
 			this.txtFilePath.TabIndex = 5;
+			this.txtFilePath.TextChanged += new EventHandler(this.txtFilePath_TextChanged);
 			this.lblBrowse.AutoSize = true;
 			this.lblBrowse.Location = new System.Drawing.Point(12, 9);
 			this.lblBrowse.Name = "lblBrowse";

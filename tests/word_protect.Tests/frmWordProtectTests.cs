@@ -54,6 +54,13 @@ namespace word_protect.Tests
 			Assert.Equal(this.docx, ((TextBox)this.Field("txtFilePath")).Text);
 		}
 
+		[Fact]
+		public void A_typed_path_is_the_document_that_is_opened()
+		{
+			((TextBox)this.Field("txtFilePath")).Text = this.docx;
+			Assert.Equal("Word document Protected successfully (for Read only)!", this.Press("btnProtectWordReadonly"));
+		}
+
 		[Theory]
 		[InlineData("btnProtectWordReadonly", "(for Read only)", "readOnly")]
 		[InlineData("cmdCommentOnly", "(for Comments only)", "comments")]
