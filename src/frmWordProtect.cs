@@ -41,7 +41,7 @@ namespace word_protect
 		private void UnprotectWord_Click(object sender, EventArgs e)
 		{
 			Word._Application wordApplication = null;
-			Word._Document _Document = null;
+			Word._Document wordDocument = null;
 			try
 			{
 				object missing = Type.Missing;
@@ -50,11 +50,11 @@ namespace word_protect
 				object readOnly = false;
 				object isVisible = true;
 				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
-				_Document = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-				if (_Document.ProtectionType != Word.WdProtectionType.wdNoProtection)
+				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+				if (wordDocument.ProtectionType != Word.WdProtectionType.wdNoProtection)
 				{
-					_Document.Unprotect(ref objNewPass);
-					_Document.Save();
+					wordDocument.Unprotect(ref objNewPass);
+					wordDocument.Save();
 					MessageBox.Show("Word document UnProtected successfully !", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 				else
@@ -68,13 +68,13 @@ namespace word_protect
 			}
 			finally
 			{
-				if (_Document != null)
+				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
 					object obj = Type.Missing;
 					object missing2 = Type.Missing;
-					_Document.Close(ref missing, ref obj, ref missing2);
-					_Document = null;
+					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
@@ -90,7 +90,7 @@ namespace word_protect
 		private void btnProtectWordReadonly_Click(object sender, EventArgs e)
 		{
 			Word._Application wordApplication = null;
-			Word._Document _Document = null;
+			Word._Document wordDocument = null;
 			try
 			{
 				object missing = Type.Missing;
@@ -99,11 +99,11 @@ namespace word_protect
 				object readOnly = false;
 				object isVisible = true;
 				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
-				_Document = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-				if (_Document.ProtectionType == Word.WdProtectionType.wdNoProtection)
+				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					_Document.Protect(Word.WdProtectionType.wdAllowOnlyReading, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
-					_Document.Save();
+					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyReading, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
+					wordDocument.Save();
 					MessageBox.Show("Word document Protected successfully (for Read only)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 				else
@@ -117,13 +117,13 @@ namespace word_protect
 			}
 			finally
 			{
-				if (_Document != null)
+				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
 					object obj = Type.Missing;
 					object missing2 = Type.Missing;
-					_Document.Close(ref missing, ref obj, ref missing2);
-					_Document = null;
+					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
@@ -139,7 +139,7 @@ namespace word_protect
 		private void cmdCommentOnly_Click(object sender, EventArgs e)
 		{
 			Word._Application wordApplication = null;
-			Word._Document _Document = null;
+			Word._Document wordDocument = null;
 			try
 			{
 				object missing = Type.Missing;
@@ -148,11 +148,11 @@ namespace word_protect
 				object readOnly = false;
 				object isVisible = true;
 				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
-				_Document = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-				if (_Document.ProtectionType == Word.WdProtectionType.wdNoProtection)
+				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					_Document.Protect(Word.WdProtectionType.wdAllowOnlyComments, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
-					_Document.Save();
+					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyComments, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
+					wordDocument.Save();
 					MessageBox.Show("Word document Protected successfully (for Comments only)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 				else
@@ -166,13 +166,13 @@ namespace word_protect
 			}
 			finally
 			{
-				if (_Document != null)
+				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
 					object obj = Type.Missing;
 					object missing2 = Type.Missing;
-					_Document.Close(ref missing, ref obj, ref missing2);
-					_Document = null;
+					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
@@ -188,7 +188,7 @@ namespace word_protect
 		private void cmdTrackChanges_Click(object sender, EventArgs e)
 		{
 			Word._Application wordApplication = null;
-			Word._Document _Document = null;
+			Word._Document wordDocument = null;
 			try
 			{
 				object missing = Type.Missing;
@@ -197,11 +197,11 @@ namespace word_protect
 				object readOnly = false;
 				object isVisible = true;
 				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
-				_Document = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-				if (_Document.ProtectionType == Word.WdProtectionType.wdNoProtection)
+				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					_Document.Protect(Word.WdProtectionType.wdAllowOnlyRevisions, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
-					_Document.Save();
+					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyRevisions, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
+					wordDocument.Save();
 					MessageBox.Show("Word document Protected successfully (for TrackChanges only)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 				else
@@ -215,13 +215,13 @@ namespace word_protect
 			}
 			finally
 			{
-				if (_Document != null)
+				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
 					object obj = Type.Missing;
 					object missing2 = Type.Missing;
-					_Document.Close(ref missing, ref obj, ref missing2);
-					_Document = null;
+					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
@@ -251,7 +251,7 @@ namespace word_protect
 		private void cmdPassToOpen_Click(object sender, EventArgs e)
 		{
 			Word._Application wordApplication = null;
-			Word._Document _Document = null;
+			Word._Document wordDocument = null;
 			try
 			{
 				object missing = Type.Missing;
@@ -260,12 +260,12 @@ namespace word_protect
 				object readOnly = false;
 				object isVisible = true;
 				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
-				_Document = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-				if (_Document.ProtectionType == Word.WdProtectionType.wdNoProtection)
+				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					_Document.Password = objNewPass.ToString();
-					_Document.ReadOnlyRecommended = false;
-					_Document.Save();
+					wordDocument.Password = objNewPass.ToString();
+					wordDocument.ReadOnlyRecommended = false;
+					wordDocument.Save();
 					MessageBox.Show("Word locked for OpenFile security successfully !", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 				else
@@ -279,13 +279,13 @@ namespace word_protect
 			}
 			finally
 			{
-				if (_Document != null)
+				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
 					object obj = Type.Missing;
 					object missing2 = Type.Missing;
-					_Document.Close(ref missing, ref obj, ref missing2);
-					_Document = null;
+					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
@@ -301,7 +301,7 @@ namespace word_protect
 		private void btnPasswordToModify_Click(object sender, EventArgs e)
 		{
 			Word._Application wordApplication = null;
-			Word._Document _Document = null;
+			Word._Document wordDocument = null;
 			try
 			{
 				object missing = Type.Missing;
@@ -310,13 +310,13 @@ namespace word_protect
 				object readOnly = false;
 				object isVisible = true;
 				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
-				_Document = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-				if (_Document.ProtectionType == Word.WdProtectionType.wdNoProtection)
+				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					_Document.Password = "";
-					_Document.WritePassword = objNewPass.ToString();
-					_Document.ReadOnlyRecommended = false;
-					_Document.Save();
+					wordDocument.Password = "";
+					wordDocument.WritePassword = objNewPass.ToString();
+					wordDocument.ReadOnlyRecommended = false;
+					wordDocument.Save();
 					MessageBox.Show("Word locked for Modify File scurity successfully !", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 				else
@@ -330,13 +330,13 @@ namespace word_protect
 			}
 			finally
 			{
-				if (_Document != null)
+				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
 					object obj = Type.Missing;
 					object missing2 = Type.Missing;
-					_Document.Close(ref missing, ref obj, ref missing2);
-					_Document = null;
+					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
@@ -352,7 +352,7 @@ namespace word_protect
 		private void cmdFormsLocking_Click(object sender, EventArgs e)
 		{
 			Word._Application wordApplication = null;
-			Word._Document _Document = null;
+			Word._Document wordDocument = null;
 			try
 			{
 				object missing = Type.Missing;
@@ -361,11 +361,11 @@ namespace word_protect
 				object readOnly = false;
 				object isVisible = true;
 				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
-				_Document = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-				if (_Document.ProtectionType == Word.WdProtectionType.wdNoProtection)
+				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					_Document.Protect(Word.WdProtectionType.wdAllowOnlyFormFields, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
-					_Document.Save();
+					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyFormFields, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
+					wordDocument.Save();
 					MessageBox.Show("Word document Protected successfully (for Filling in forms)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 				else
@@ -379,13 +379,13 @@ namespace word_protect
 			}
 			finally
 			{
-				if (_Document != null)
+				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
 					object obj = Type.Missing;
 					object missing2 = Type.Missing;
-					_Document.Close(ref missing, ref obj, ref missing2);
-					_Document = null;
+					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
