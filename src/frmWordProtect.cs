@@ -49,7 +49,7 @@ namespace word_protect
 				object objNewPass = "Pass";
 				object readOnly = false;
 				object isVisible = true;
-				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
+				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType != Word.WdProtectionType.wdNoProtection)
 				{
@@ -98,7 +98,7 @@ namespace word_protect
 				object objNewPass = "Pass";
 				object readOnly = false;
 				object isVisible = true;
-				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
+				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
@@ -147,7 +147,7 @@ namespace word_protect
 				object objNewPass = "Pass";
 				object readOnly = false;
 				object isVisible = true;
-				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
+				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
@@ -196,7 +196,7 @@ namespace word_protect
 				object objNewPass = "Pass";
 				object readOnly = false;
 				object isVisible = true;
-				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
+				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
@@ -259,7 +259,7 @@ namespace word_protect
 				object objNewPass = "Pass";
 				object readOnly = false;
 				object isVisible = true;
-				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
+				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
@@ -309,7 +309,7 @@ namespace word_protect
 				object objNewPass = "Pass";
 				object readOnly = false;
 				object isVisible = true;
-				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
+				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
@@ -360,7 +360,7 @@ namespace word_protect
 				object objNewPass = "Pass";
 				object readOnly = false;
 				object isVisible = true;
-				wordApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
+				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
