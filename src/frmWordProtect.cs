@@ -71,17 +71,13 @@ namespace word_protect
 				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument.Close(ref missing, ref missing, ref missing);
 					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordApplication.Quit(ref missing, ref obj, ref missing2);
+					wordApplication.Quit(ref missing, ref missing, ref missing);
 					wordApplication = null;
 				}
 			}
@@ -120,17 +116,13 @@ namespace word_protect
 				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument.Close(ref missing, ref missing, ref missing);
 					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordApplication.Quit(ref missing, ref obj, ref missing2);
+					wordApplication.Quit(ref missing, ref missing, ref missing);
 					wordApplication = null;
 				}
 			}
@@ -169,17 +161,13 @@ namespace word_protect
 				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument.Close(ref missing, ref missing, ref missing);
 					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordApplication.Quit(ref missing, ref obj, ref missing2);
+					wordApplication.Quit(ref missing, ref missing, ref missing);
 					wordApplication = null;
 				}
 			}
@@ -218,17 +206,13 @@ namespace word_protect
 				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument.Close(ref missing, ref missing, ref missing);
 					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordApplication.Quit(ref missing, ref obj, ref missing2);
+					wordApplication.Quit(ref missing, ref missing, ref missing);
 					wordApplication = null;
 				}
 			}
@@ -282,17 +266,13 @@ namespace word_protect
 				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument.Close(ref missing, ref missing, ref missing);
 					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordApplication.Quit(ref missing, ref obj, ref missing2);
+					wordApplication.Quit(ref missing, ref missing, ref missing);
 					wordApplication = null;
 				}
 			}
@@ -333,17 +313,13 @@ namespace word_protect
 				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument.Close(ref missing, ref missing, ref missing);
 					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordApplication.Quit(ref missing, ref obj, ref missing2);
+					wordApplication.Quit(ref missing, ref missing, ref missing);
 					wordApplication = null;
 				}
 			}
@@ -382,17 +358,13 @@ namespace word_protect
 				if (wordDocument != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordDocument.Close(ref missing, ref obj, ref missing2);
+					wordDocument.Close(ref missing, ref missing, ref missing);
 					wordDocument = null;
 				}
 				if (wordApplication != null)
 				{
 					object missing = Type.Missing;
-					object obj = Type.Missing;
-					object missing2 = Type.Missing;
-					wordApplication.Quit(ref missing, ref obj, ref missing2);
+					wordApplication.Quit(ref missing, ref missing, ref missing);
 					wordApplication = null;
 				}
 			}
