@@ -47,8 +47,6 @@ namespace word_protect
 				object missing = Type.Missing;
 				object filename = this._szFilePath;
 				object objNewPass = "Pass";
-				object readOnly = false;
-				object isVisible = true;
 				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType != Word.WdProtectionType.wdNoProtection)
@@ -241,8 +239,6 @@ namespace word_protect
 				object missing = Type.Missing;
 				object filename = this._szFilePath;
 				object objNewPass = "Pass";
-				object readOnly = false;
-				object isVisible = true;
 				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
@@ -287,8 +283,6 @@ namespace word_protect
 				object missing = Type.Missing;
 				object filename = this._szFilePath;
 				object objNewPass = "Pass";
-				object readOnly = false;
-				object isVisible = true;
 				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
