@@ -91,12 +91,12 @@ namespace word_protect
 				object filename = this._szFilePath;
 				object objNewPass = "Pass";
 				object readOnly = false;
-				object isVisible = true;
+				object enforceStyleLock = true;
 				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyReading, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
+					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyReading, ref readOnly, ref objNewPass, ref readOnly, ref enforceStyleLock);
 					wordDocument.Save();
 					MessageBox.Show("Word document Protected successfully (for Read only)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
@@ -136,12 +136,12 @@ namespace word_protect
 				object filename = this._szFilePath;
 				object objNewPass = "Pass";
 				object readOnly = false;
-				object isVisible = true;
+				object enforceStyleLock = true;
 				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyComments, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
+					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyComments, ref readOnly, ref objNewPass, ref readOnly, ref enforceStyleLock);
 					wordDocument.Save();
 					MessageBox.Show("Word document Protected successfully (for Comments only)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
@@ -181,12 +181,12 @@ namespace word_protect
 				object filename = this._szFilePath;
 				object objNewPass = "Pass";
 				object readOnly = false;
-				object isVisible = true;
+				object enforceStyleLock = true;
 				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyRevisions, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
+					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyRevisions, ref readOnly, ref objNewPass, ref readOnly, ref enforceStyleLock);
 					wordDocument.Save();
 					MessageBox.Show("Word document Protected successfully (for TrackChanges only)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
@@ -329,12 +329,12 @@ namespace word_protect
 				object filename = this._szFilePath;
 				object objNewPass = "Pass";
 				object readOnly = false;
-				object isVisible = true;
+				object enforceStyleLock = true;
 				wordApplication = new Word.ApplicationClass();
 				wordDocument = wordApplication.Documents.Open(ref filename, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
 				if (wordDocument.ProtectionType == Word.WdProtectionType.wdNoProtection)
 				{
-					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyFormFields, ref readOnly, ref objNewPass, ref readOnly, ref isVisible);
+					wordDocument.Protect(Word.WdProtectionType.wdAllowOnlyFormFields, ref readOnly, ref objNewPass, ref readOnly, ref enforceStyleLock);
 					wordDocument.Save();
 					MessageBox.Show("Word document Protected successfully (for Filling in forms)!", "Word Protect", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
